@@ -889,6 +889,7 @@ namespace InventoryPos
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "店铺收银登录";
             this.Shown += new System.EventHandler(this.PosLoginForm_Shown);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.LoginForm_FormClosing);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
