@@ -62,7 +62,7 @@ namespace InventoryLib
             }
             try
             {
-                using (SqliteConnection connection = new SqliteConnection("Data Source=" + path + ";Mode=ReadOnly"))
+                using (SqliteConnection connection = new SqliteConnection("Data Source=" + path + ";Mode=ReadOnly;Pooling=False"))
                 {
                     connection.Open();
                     SqliteCommand command = connection.CreateCommand();
