@@ -173,14 +173,13 @@ namespace InventoryPos.pos
             this.panel_right.Controls.Add(this.bt_settle);
             this.panel_right.Dock = System.Windows.Forms.DockStyle.Right;
             this.panel_right.Name = "panel_right";
-            this.panel_right.Size = new System.Drawing.Size(300, 640);
+            this.panel_right.Size = new System.Drawing.Size(300, 450);
             // 
             // PosForm
             // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.BackColor = GlobalVar.mainbgcolor;
-            this.ClientSize = new System.Drawing.Size(1100, 640);
+            this.ClientSize = new System.Drawing.Size(1000, 450);
             this.Controls.Add(this.pageGoodPanel);
             this.Controls.Add(this.panel_right);
             this.Name = "PosForm";
