@@ -132,6 +132,7 @@ namespace InventoryPos.Tests
             Login(form, user, password);
             Assert.True(Ui.Until(() => form.IsDisposed));
             Assert.Equal(22, tiles);
+            Assert.Equal(2, GlobalVar._subjects.Count);
             Assert.Equal("13800000001", GlobalVar._current_phone);
         }
 
@@ -212,6 +213,22 @@ namespace InventoryPos.Tests
             PosLoginForm form = Open(Ui.Up);
             Ui.Call(form, "linkLabel_loginhelp_LinkClicked", null, null);
             Assert.Contains("员工登录输入员工号及员工密码", Ui.Messages.Single());
+            form.Close();
+        }
+
+        [Fact]
+        public void HiddenPanelAsksTheServerForAnUpdate()
+        {
+            PosLoginForm form = Open(Ui.Down);
+            Ui.Call(form, "panel1_DoubleClick", null, null);
+            Assert.False(form.IsDisposed);
+            form.Close();
+
+            // The server's answer goes to gotoUpdater, which starts the download: Mono here has no
+            // program to open a web address with, and says so.
+            form = Open(Ui.Up);
+            System.Exception error = Record.Exception(() => Ui.Call(form, "panel1_DoubleClick", null, null));
+            Assert.True(error == null ? form.IsDisposed : error.InnerException.StackTrace.Contains("gotoUpdater"));
             form.Close();
         }
 
