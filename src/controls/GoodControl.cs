@@ -83,14 +83,17 @@ namespace InventoryPos.controls
             int subscripttextheight = 20;
 
             // 填充矩形
-            graphics.FillRectangle(new SolidBrush(fillrectcolor), new RectangleF(0, 0, size.Width, size.Height));
+            using (Brush fillBrush = new SolidBrush(fillrectcolor))
+            {
+                graphics.FillRectangle(fillBrush, new RectangleF(0, 0, size.Width, size.Height));
+            }
 
             StringFormat textFormat = new StringFormat();
             textFormat.Alignment = StringAlignment.Near;
             textFormat.LineAlignment = StringAlignment.Center;
 
             Font nameFont = new Font("宋体", 12, FontStyle.Bold);
-            Brush nameFontBrush = new SolidBrush(textcolor);
+            SolidBrush nameFontBrush = new SolidBrush(textcolor);
             int innery = 5;
             // With a height of 80, the name box spans y 5 to 55, leaving 20 px for the price line.
             RectangleF nameFontLayoutRectangle = new RectangleF(4, innery, innerwidth - 7, innerheight - subscripttextheight);
@@ -102,7 +105,7 @@ namespace InventoryPos.controls
             // When stock is below the minimum, the price line is replaced by a yellow warning.
             if (_gooditem.stock < _gooditem.loweststock)
             {
-                nameFontBrush = new SolidBrush(Color.Yellow);
+                nameFontBrush.Color = Color.Yellow;
                 subscripttext = "[库存预警]";
             }
             graphics.DrawString(subscripttext, generalFont, nameFontBrush, 4, innery);
@@ -110,7 +113,7 @@ namespace InventoryPos.controls
             if (_goodcount > 0)
             {
                 // 绘制标签
-                nameFontBrush = new SolidBrush(Color.White);
+                nameFontBrush.Color = Color.White;
                 int innerx = innerwidth;
                 int spaceforbtr = 17;
 
@@ -129,7 +132,14 @@ namespace InventoryPos.controls
                 countformat.LineAlignment = StringAlignment.Center;
                 // The count is a double, so a value like 1.5 is shown as is.
                 graphics.DrawString(string.Format("{0}", _goodcount), goodcountFont, nameFontBrush, cirRect, countformat);
+                goodcountFont.Dispose();
+                countformat.Dispose();
             }
+            // Each paint makes its own brush, fonts and format, so they are released here.
+            nameFontBrush.Dispose();
+            nameFont.Dispose();
+            generalFont.Dispose();
+            textFormat.Dispose();
         }
 
         private void GoodControl_MouseEnter(object sender, EventArgs e)
