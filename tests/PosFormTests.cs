@@ -62,7 +62,9 @@ namespace InventoryPos.Tests
             Assert.Equal(20, Grid(form).Controls.Count);
             Assert.Equal(2, PageButtons(form).Count);
 
-            ((Button)PageButtons(form)[1]).PerformClick();
+            Control oldButton = PageButtons(form)[1];
+            ((Button)oldButton).PerformClick();
+            Assert.True(oldButton.IsDisposed);
             Assert.Equal(new[] { "洗发水", "毛巾" }, Grid(form).Controls.Cast<GoodControl>().Select(t => t.getGoodItem().name));
             form.Height += 30;
             Assert.Equal(2, Grid(form).Controls.Count);

@@ -60,10 +60,19 @@ namespace InventoryPos.controls
         {
             pageindex = 0;
             gtypenumber = "";
-            // Clear removes every button and tile, so Build has to run again to fill the panel.
-            // Calling Build twice without Clear adds every button and tile twice.
+            // Clear removes and disposes every button and tile, so Build has to run again to fill
+            // the panel. Calling Build twice without Clear adds every button and tile twice.
+            foreach (Button gb in _typeuiList)
+            {
+                gb.Font.Dispose();
+                gb.Dispose();
+            }
             _typeuiList.Clear();
             flowLayoutPanel1.Controls.Clear();
+            foreach (GoodControl gc in _gooduiList)
+            {
+                gc.Dispose();
+            }
             _gooduiList.Clear();
             ReloadGoodPage();
         }
@@ -165,8 +174,19 @@ namespace InventoryPos.controls
             tableLayoutPanel1.ColumnStyles.Clear();
             tableLayoutPanel1.Controls.Clear();
             tableLayoutPanel1.CellBorderStyle = TableLayoutPanelCellBorderStyle.None;
-            // The old page bar is dropped so that only one navigator is ever shown.
-            this.panel_page.Controls.Clear();
+            // The old page bar is dropped so that only one navigator is ever shown; it is disposed
+            // with its buttons and their fonts.
+            foreach (Control bar in this.panel_page.Controls)
+            {
+                foreach (Control btn in bar.Controls)
+                {
+                    btn.Font.Dispose();
+                }
+            }
+            while (this.panel_page.Controls.Count > 0)
+            {
+                this.panel_page.Controls[0].Dispose();
+            }
             if (_gooduiList == null)
                 return;
             List<GoodControl> showlist = getShowList();
