@@ -213,7 +213,7 @@ namespace InventoryPos
                 }
                 if (vstate.CompareTo("connected") == 0)
                 {
-                    if (vnewversion.Length > 0 && 0 < vnewversion.CompareTo(GlobalVar.altaria_version))
+                    if (vnewversion.Length > 0 && 0 < new Version(vnewversion).CompareTo(new Version(GlobalVar.altaria_version)))
                     {
                         MessageBox.Show("请升级，最新版本：" + vnewversion + "\n升级地址：" + vupdateserver + "\n升级内容：" + vupdateinfo, "示例");
                         gotoUpdater(vnewversion, vupdateserver);
@@ -502,8 +502,8 @@ namespace InventoryPos
             string alideviceid = "windows-" + deviceid;
             string url = GlobalVar.weburl_connectpermission;
             string senddata;
-            senddata = "code=checkpermission&phone=" + _loginphone
-                + "&password=" + _loginpassword
+            senddata = "code=checkpermission&phone=" + Uri.EscapeDataString(_loginphone)
+                + "&password=" + Uri.EscapeDataString(_loginpassword)
                 + "&btmac=&devicename=" + devicename
                 + "&alideviceid=" + alideviceid
                 + "&version=" + GlobalVar.altaria_version;
