@@ -167,7 +167,7 @@ namespace InventoryPos
             {
                 try
                 {
-                    Process vprocess = Process.Start(System.Environment.CurrentDirectory + "/kudu.exe", (version + " " + updateurl));
+                    Process vprocess = Process.Start(System.Environment.CurrentDirectory + "/kudu.exe", version + " " + updateurl);
                     if (null == vprocess)
                     {
                         Process.Start(updateurl);
@@ -250,7 +250,7 @@ namespace InventoryPos
         private void tryConnectToServer()
         {
             string url = GlobalVar.weburl_welcomepage;
-            string senddata = "code=tryconnection&signal=windows-shop&version=" + (GlobalVar.altaria_version);
+            string senddata = "code=tryconnection&signal=windows-shop&version=" + GlobalVar.altaria_version;
             new WebAsyncTask().Do(url, senddata, this, new WebAsyncTask.webQuestDelegate(this.slottryrequestcompleted));
             startTimer("正在连接");
         }
@@ -501,8 +501,7 @@ namespace InventoryPos
             }
             string alideviceid = "windows-" + deviceid;
             string url = GlobalVar.weburl_connectpermission;
-            string senddata;
-            senddata = "code=checkpermission&phone=" + Uri.EscapeDataString(_loginphone)
+            string senddata = "code=checkpermission&phone=" + Uri.EscapeDataString(_loginphone)
                 + "&password=" + Uri.EscapeDataString(_loginpassword)
                 + "&btmac=&devicename=" + devicename
                 + "&alideviceid=" + alideviceid
