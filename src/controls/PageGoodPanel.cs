@@ -146,11 +146,9 @@ namespace InventoryPos.controls
                 }
             }
             return ret;
-
         }
 
         private List<GoodControl> getShowList()
-
         {
             // With no filter this returns the stored list itself, not a copy.
             if (gtypenumber == "")
@@ -248,9 +246,9 @@ namespace InventoryPos.controls
                 tem.Dock = DockStyle.Fill;
                 tableLayoutPanel1.Controls.Add(tem, j % cols, j / cols);
             }
-            this.addPageNagator(pages);
+            this.addPageNavigator(pages);
         }
-        private void addPageNagator(int pages)
+        private void addPageNavigator(int pages)
         {
             TableLayoutPanel layoutPanel = new TableLayoutPanel();
             // The bar has at least one 47-pixel column for each step of the panel width, and more
